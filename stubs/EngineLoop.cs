@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using DG.Tweening;
+using UnityEngine.AI;
 
 namespace UnityEngine
 {
@@ -64,6 +65,7 @@ namespace UnityEngine
             destroyed.Clear();
             coroutines.Clear();
             Tween.running.Clear();
+            NavMeshSurface.baked = false;
             Time.timeScale = 1;
             Input.touches = new Touch[0];
             sceneToLoad = firstScene;

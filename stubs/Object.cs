@@ -17,20 +17,16 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Copies the whole hierarchy with its components; references inside the copy point at the
-        /// copy's own objects, lists and arrays are copied, and the copy is awoken in the scene.
+        /// Copies the hierarchy with its components, pointing references inside it at the copy's
+        /// own objects and copying lists, arrays and materials; the copy is then awoken.
         /// </summary>
         public static GameObject Instantiate(GameObject original, Transform parent)
         {
             var copies = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-            List<GameObject> objects = original.transform.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject).ToList();
-            foreach (GameObject item in objects)
+            GameObject[] objects = original.transform.GetComponentsInChildren<Transform>(true).Select(item => item.gameObject).ToArray();
+            foreach (Object item in objects.Concat<Object>(objects.SelectMany(item => item.components)))
             {
                 copies[item] = item.MemberwiseClone();
-                foreach (Component component in item.components)
-                {
-                    copies[component] = component.MemberwiseClone();
-                }
             }
             foreach (object copy in copies.Values)
             {
@@ -42,17 +38,14 @@ namespace UnityEngine
                     }
                 }
             }
-            GameObject root = (GameObject)copies[original];
-            root.transform.SetParent(parent);
-            foreach (GameObject item in objects)
-            {
-                EngineLoop.scene.Add((GameObject)copies[item]);
-            }
-            foreach (Component component in objects.SelectMany(item => ((GameObject)copies[item]).components).ToList())
+            GameObject[] created = objects.Select(item => (GameObject)copies[item]).ToArray();
+            created[0].transform.SetParent(parent);
+            EngineLoop.scene.AddRange(created);
+            foreach (Component component in created.SelectMany(item => item.components).ToList())
             {
                 EngineLoop.Send(component, "Awake");
             }
-            return root;
+            return created[0];
         }
 
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
@@ -65,13 +58,9 @@ namespace UnityEngine
 
         private static object CopyValue(object value, Dictionary<object, object> copies)
         {
-            if (value is Material material && !copies.ContainsKey(material))
-            {
-                return material.MemberwiseClone();
-            }
             if (value is Object item)
             {
-                return copies.TryGetValue(item, out object copy) ? copy : item;
+                return copies.TryGetValue(item, out object copy) ? copy : item is Material ? item.MemberwiseClone() : item;
             }
             if (value is Array array)
             {
