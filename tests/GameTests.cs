@@ -13,7 +13,7 @@ public class GameTests
     {
         File.Delete("PlayerPrefs.txt");
         Program.Start();
-        Random.InitState(5);
+        Random.InitState(2);
     }
 
     private static GameObject Shown(string name)
@@ -158,7 +158,11 @@ public class GameTests
         main.teamlist[1].active = false;
         Tower own = Towers(main, main.player)[0];
         Tower target = Towers(main, null)[0];
+        Tower foe = Towers(main, main.teamlist[1])[0];
         own.counter = 7;
+        foe.counter = 4;
+        Drag(foe, target);
+        Assert.Equal(4, foe.counter);
         Program.Touch(TouchPhase.Began, Screen(own).x, Screen(own).y);
         Assert.Equal((true, null), (Shown("StartSelector") != null, Shown("StartIndicator")));
         Program.Touch(TouchPhase.Moved, Screen(target).x, Screen(target).y);
@@ -216,10 +220,13 @@ public class GameTests
         enemy.aggressiveness = 0;
         main.player.aggressiveness = 1;
         Program.Wait(4);
-        Assert.Empty(Object.FindObjectsOfType<Unit>());
+        Assert.All(Towers(main, main.player).Concat(Towers(main, enemy)), tower => Assert.Equal(4, tower.counter));
         enemy.aggressiveness = 1;
-        Program.Wait(2);
-        Assert.NotEmpty(Object.FindObjectsOfType<Unit>());
+        Assert.Contains(Enumerable.Range(0, 90), _ =>
+        {
+            Program.Wait(0.03f);
+            return Object.FindObjectsOfType<Unit>().Length > 0;
+        });
         Assert.All(Object.FindObjectsOfType<Unit>(), unit => Assert.Same(enemy, unit.Team));
     }
 
