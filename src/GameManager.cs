@@ -47,11 +47,9 @@ public class GameManager : MonoBehaviour
         {
             playerLevel++;
             playerWonMatches = 0;
-            // Progress is written only on level-up, so wins below the threshold are lost when the
-            // app restarts.
-            PlayerPrefs.SetInt("WonMatches", playerWonMatches);
-            PlayerPrefs.SetInt("Level", playerLevel);
         }
+        PlayerPrefs.SetInt("WonMatches", playerWonMatches);
+        PlayerPrefs.SetInt("Level", playerLevel);
 
     }
 
@@ -91,11 +89,13 @@ public class GameManager : MonoBehaviour
         if (won)
         {
             GameOverScreen.transform.Find("Victory_Container").gameObject.SetActive(true);
+            GameOverScreen.transform.Find("Defeat_Container").gameObject.SetActive(false);
             PlayerWonMatch();
         }
         else
         {
             GameOverScreen.transform.Find("Defeat_Container").gameObject.SetActive(true);
+            GameOverScreen.transform.Find("Victory_Container").gameObject.SetActive(false);
         }
         // The slider spans 0 to level+1, matching the wins needed for the next level, e.g. level 2
         // with 1 win shows 3 - 1 = 2 more victories.

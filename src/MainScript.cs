@@ -108,6 +108,7 @@ public class MainScript : MonoBehaviour
 
             if(touch.phase == TouchPhase.Began)
             {
+                lastSelected = null;
 
                 RaycastHit hit;
                 Ray ray = Camera.main.ScreenPointToRay(touch.position);
@@ -214,10 +215,10 @@ public class MainScript : MonoBehaviour
 
         Tower t = origin.GetComponent<Tower>();
 
-        // Sends half the garrison, rounded down, and the tower keeps that same half, e.g. 7 sends
-        // 3 and keeps 3, so one soldier is lost when the count is odd.
+        // Sends half the garrison, rounded down, and the tower keeps the rest, e.g. 7 sends 3 and
+        // keeps 4.
         int team_army = t.counter/2;
-        t.counter = team_army;
+        t.counter -= team_army;
         t.UpdateText();
 
         for (int i = 0; i < team_army; i++)

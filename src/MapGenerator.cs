@@ -98,7 +98,7 @@ public class MapGenerator : MonoBehaviour
         // Shifts by half the map so it is centred on the placed point, then by half a tile because
         // cells start at index 1.
         transform.localPosition += new Vector3(sideLength / 2f, 0, sideLength / 2f) * -1 * tileSize;
-        transform.position -= new Vector3(0.5f, 0.0f,0.5f) * tileSize;
+        transform.localPosition -= new Vector3(0.5f, 0.0f,0.5f) * tileSize;
 
     }
 

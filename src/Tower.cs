@@ -73,7 +73,7 @@ public class Tower : MonoBehaviour
             // effect.
             if(u.Target == transform)
             {
-                StopCoroutine(EndSmoke());
+                StopAllCoroutines();
                 Destroy(other.gameObject);
                 var emission = smoke.emission;
                 emission.enabled = true;
@@ -104,8 +104,7 @@ public class Tower : MonoBehaviour
                 }
                 else
                 {
-                    // Reinforcement caps at a fixed 100 rather than towerMax.
-                    if (counter < 100)
+                    if (counter < towerMax)
                     {
                         counter++; 
                     }

@@ -189,9 +189,9 @@ namespace UnityEngine
             coroutine.Step();
         }
 
-        public void StopCoroutine(IEnumerator routine)
+        public void StopAllCoroutines()
         {
-            EngineLoop.coroutines.RemoveAll(coroutine => coroutine.routine == routine);
+            EngineLoop.coroutines.RemoveAll(coroutine => coroutine.owner == this);
         }
     }
 

@@ -168,7 +168,9 @@ public class GameTests
         Program.Touch(TouchPhase.Moved, Screen(target).x, Screen(target).y);
         Assert.Equal(target.transform.position.x, Shown("EndSelector").transform.position.x);
         Program.Touch(TouchPhase.Ended, Screen(target).x, Screen(target).y);
-        Assert.Equal(3, own.counter);
+        own.Team = foe.Team;
+        Program.Drag(5, 5, Screen(target).x, Screen(target).y);
+        Assert.Equal(4, own.counter);
         Assert.Equal(3, Object.FindObjectsOfType<Unit>().Count(unit => unit.Target == target.transform));
     }
 
@@ -238,21 +240,21 @@ public class GameTests
         Assert.Equal((false, 0f, null), (main.gameActive, Time.timeScale, Shown("Defeat_Container")));
         Assert.Equal((true, 2f), (Shown("Victory_Container") != null, Shown("Slider").GetComponent<Slider>().maxValue));
         Assert.Equal("2 MORE VICTORIES TO REACH LEVEL 2", Shown("LevelText").GetComponent<Text>().text);
-        Program.Start();
-        main = PlaceMap(true);
+        Program.Press("PlayAgain");
+        Program.Press("StartButton");
         CaptureAll(main, main.player, main.teamlist[1]);
         Assert.Equal((null, true), (Shown("Victory_Container"), Shown("Defeat_Container") != null));
     }
 
     [Fact]
-    public void WinsRaiseTheLevelWhichIsSavedOnLevelUpAndReadAtStart()
+    public void WinsRaiseTheLevelAndBothAreSavedAndReadAtStart()
     {
         PlaceMap();
         GameManager manager = Object.FindObjectOfType<GameManager>();
         manager.GameOver(true);
         Assert.Equal(1, PlayerPrefs.GetInt("Level"));
         manager.GameOver(true);
-        Assert.Equal((1, 1, 0), (manager.playerLevel, manager.playerWonMatches, PlayerPrefs.GetInt("WonMatches")));
+        Assert.Equal((1, 1, 1), (manager.playerLevel, manager.playerWonMatches, PlayerPrefs.GetInt("WonMatches")));
         Assert.Equal("1 MORE VICTORY TO REACH LEVEL 2", Shown("LevelText").GetComponent<Text>().text);
         manager.GameOver(true);
         Program.Start();
