@@ -38,7 +38,7 @@ public class GameSetup : MonoBehaviour
         planeManager = GetComponent<ARPlaneManager>();
         hits = new List<ARRaycastHit>();
         // Keeps the screen awake while the device is scanning for planes.
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
         GameManager gm = FindObjectOfType<GameManager>();
         // The persistent GameManager cannot hold references into this scene, so the scene hands
@@ -118,7 +118,7 @@ public class GameSetup : MonoBehaviour
         {
             // Must run after GenerateMap, since RandomTower draws from the freshly built tower
             // list.
-            Tower t = (Tower)ms.RandomTower(true);
+            Tower t = ms.RandomTower(true);
             t.Team = item;
             if (item == ms.player)
             {

@@ -10,7 +10,7 @@ public class MainMenuController : MonoBehaviour
         // Restores normal time in case the menu is reached from a paused or finished match.
         Time.timeScale = 1;   
         animator = GetComponent<Animator>();
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
     }
 
     public void ShowMenu()

@@ -69,7 +69,7 @@ public class MainScript : MonoBehaviour
         // Each team starts with one previously unowned tower.
         foreach (Team item in teamlist)
         {
-            Tower tower = (Tower)RandomTower(true);
+            Tower tower = RandomTower(true);
             tower.Team = item;
             if (item == player)
             {
@@ -78,7 +78,7 @@ public class MainScript : MonoBehaviour
             }
         }
 
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
     }
 
     /// <summary>
@@ -87,10 +87,10 @@ public class MainScript : MonoBehaviour
     /// </summary>
     public Tower RandomTower(bool onlyFree = false)
     {
-        Tower t = (Tower)mapGenerator.towers[Random.Range(0, mapGenerator.towers.Count)].GetComponent<Tower>();
+        Tower t = mapGenerator.towers[Random.Range(0, mapGenerator.towers.Count)].GetComponent<Tower>();
         if (onlyFree && t.Team != null)
         {
-            t = (Tower)RandomTower(true);
+            t = RandomTower(true);
         }
         return t;
     }

@@ -27,7 +27,7 @@ public class Tower : MonoBehaviour
         { 
             team = value;
             // Every assignment plays the flag swap and its sound, even when the team is unchanged.
-            UpdateFlags(transform, (Team)value);
+            UpdateFlags(transform, value);
         }
     }
     private Team team = null;
