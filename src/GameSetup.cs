@@ -86,7 +86,7 @@ public class GameSetup : MonoBehaviour
             // The navmesh is baked after the plane moves so soldiers path over the placed map.
             navigationPlane.GetComponent<NavMeshSurface>().BuildNavMesh();
 
-            GameObject go = Instantiate(gameOriginPrefab, gamePlacement.transform.position, gamePlacement.transform.rotation);
+            Instantiate(gameOriginPrefab, gamePlacement.transform.position, gamePlacement.transform.rotation);
 
             gamePlacement.SetActive(false);
 
