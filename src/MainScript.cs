@@ -264,7 +264,7 @@ public class MainScript : MonoBehaviour
                     {
                         // Towers holding 1 or fewer are skipped, since halving them would send
                         // nobody.
-                        if(tow.GetComponent < Tower > ().counter > 1)
+                        if(tow.GetComponent<Tower>().counter > 1)
                         {
                             towers.Add(tow.GetComponent<Tower>());
                         }
