@@ -27,7 +27,7 @@ public class MainScript : MonoBehaviour
     public Team player;
 
     private float timer;
-    private float updateFrequency = 1f;
+    private float updateInterval = 1f;
 
     public bool spectator = false;
     public bool gameActive = false;
@@ -203,7 +203,7 @@ public class MainScript : MonoBehaviour
 
         // Computer decisions and the win and loss check run about once per second.
         timer += Time.deltaTime;
-        if (timer > updateFrequency)
+        if (timer > updateInterval)
         {
             timer = 0;
             UpdateTeamActions();
